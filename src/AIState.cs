@@ -1,8 +1,4 @@
 using UnityEngine;
-using static GameLogic;
-using static Utils;
-using static BattleLogic;
-using static Table;
 /// <summary>
 /// Values start at 1, so a default of zero matches no state.
 /// </summary>

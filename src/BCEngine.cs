@@ -1,7 +1,5 @@
 using System;
 using BribeTo.DB;
-using BribeTo.Res;
-using BribeTo.Tools;
 using BribeTo.UI;
 using BribeTo.Util;
 using DG.Tweening;

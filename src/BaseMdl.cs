@@ -6,9 +6,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 
 using BribeTo.DB;
-using Common;
 
-using Domin;
 
 /// <summary>
 /// Empty base class with no state or behaviour.

@@ -1,4 +1,3 @@
-using BribeTo.Asset;
 using BribeTo.UI;
 using BribeTo.Timer;
 using CodeStage.AntiCheat.ObscuredTypes;

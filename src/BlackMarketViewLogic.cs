@@ -74,7 +74,7 @@ public class BlackMarketViewLogic : BCUIPage
 
         // This total must match what costAndGet deducts. The check runs before any draw, so
         // nothing is rolled when the balance is short.
-        if (!GameUtil.HasEnough((int)EnumCurrency.Diamond, 40))
+        if (!GameUtil.HasEnough((int)RESOURCETYPE.Diamond, 40))
         {
             GameUtil.ShowMessage("钻石数量不够啦，快去收集吧！", false);
             return;
@@ -95,7 +95,7 @@ public class BlackMarketViewLogic : BCUIPage
         Singleton<AudioManager>.Instance.PlayClickEffect();
 
         // 36 * 10 = 360, the discounted ten-draw total charged in costAndGet.
-        if (!GameUtil.HasEnough((int)EnumCurrency.Diamond, 36 * 10))
+        if (!GameUtil.HasEnough((int)RESOURCETYPE.Diamond, 36 * 10))
         {
             GameUtil.ShowMessage("钻石数量不够啦，快去收集吧！", false);
             return;
@@ -116,7 +116,7 @@ public class BlackMarketViewLogic : BCUIPage
         Singleton<AudioManager>.Instance.PlayClickEffect();
 
         // 36 * 100 = 3600, the same discounted rate.
-        if (!GameUtil.HasEnough((int)EnumCurrency.Diamond, 36 * 100))
+        if (!GameUtil.HasEnough((int)RESOURCETYPE.Diamond, 36 * 100))
         {
             GameUtil.ShowMessage("钻石数量不够啦，快去收集吧！", false);
             return;
@@ -172,7 +172,7 @@ public class BlackMarketViewLogic : BCUIPage
             price = 36;  //  连抽打折
         }
 
-        GameUtil.AddResourceCount((int)EnumCurrency.Diamond, -1 * price * count);
+        GameUtil.AddResourceCount((int)RESOURCETYPE.Diamond, -1 * price * count);
         for (int i = 0; i < list.Count; i++)
         {
             // Reward must be "itemID_amount". int.Parse throws on a missing or non-numeric part,

@@ -1,4 +1,3 @@
-using BribeTo.AI;
 using BribeTo.Timer;
 using BribeTo.UI;
 using UnityEngine;

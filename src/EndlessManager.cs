@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using BribeTo.DB;
-using BribeTo.Localization;
 using BribeTo.UI;
 using UnityEngine.UI;
 

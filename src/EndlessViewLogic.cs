@@ -479,7 +479,7 @@ public class EndlessViewLogic : BCUIPage
         ((Button)go.GetComponentInChildren<Button>()).gameObject.SetActive(false);
 
         GameUtil.ShowMessage("获得钻石x" + diamond, false);
-        GameUtil.AddResourceCount((int)GameResTypes.Diamond, diamond);
+        GameUtil.AddResourceCount((int)RESOURCETYPE.Diamond, diamond);
         // Notifies other views that diamonds changed.
         Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.CurrencyUpdate, null));
         GameObject.Destroy(go.gameObject, 1.5f);

@@ -37,7 +37,7 @@ public class GameUtil
             topView.ShowTop(isShow);
         }
     }
-    public static GameObject CreateComp(string name,Transform parent,Vector3 pos)
+    public static GameObject CreateComp(string name,Transform parent,Vector3 pos = default)
     {
         GameObject comp = GameObject.Instantiate(Resources.Load("Prefabs/Comp/"+name) as GameObject, new Vector3(0, 0, 0), Quaternion.identity, parent);
         comp.transform.localPosition = pos;

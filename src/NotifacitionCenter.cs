@@ -51,7 +51,7 @@ public class NotifyEvent
     /// After construction Params is never null, because missing arguments become an empty
     /// dictionary.
     /// </summary>
-    public NotifyEvent(EventDefine type, object sender)
+    public NotifyEvent(EventDefine type, object sender = null)
     {
         Type = type;
         Sender = sender;

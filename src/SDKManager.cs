@@ -1,11 +1,7 @@
 using System;
 using BribeTo.DB;
-using BribeTo.ES;
 using BribeTo.UI;
 using UnityEngine;
-using BribeTo.Localization;
-using BribeTo.Coroutine;
-using BribeTo.Lang;
 using UnityEngine.Advertisements;
 
 public class SDKManager : Singleton<SDKManager>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using BribeTo.UI;
-using BribeTo.Utilitys;
 
 /// <summary>
 /// Pop-up offering a rewarded ad that clears one skill's cooldown; the page data must be the skill

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using BribeTo.UI;
-using BribeTo.Utilitys;
 
 /// <summary>
 /// Pop-up that spends selected stored materials as experience for one body part; the page data must

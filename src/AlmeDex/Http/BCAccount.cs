@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using System;
 using System.Web;
-using AlmeDex.BCLogic;
 
 namespace AlmeDex.Http
 {

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Networking;
-using static LanguageModel;
-using AlmeDex.BCLogic;
 using BribeTo.UI;
 using System.Web;
 

@@ -1,4 +1,3 @@
-using BribeTo.FrameWork;
 using UnityEngine;
 
 namespace BribeTo.UI
