@@ -639,6 +639,16 @@ public class EndlessManager : Singleton<EndlessManager>
 
 
 
+        //彩色星检查
+        if (now - checkStarTick >= checkStarInterval)
+        {
+
+            checkStarTick = now;
+
+            this.checkCreateStar();
+
+        }
+
         //小星星检查
         if (now - checkStar2Tick >= checkStar2Interval)
         {
