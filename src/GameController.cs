@@ -26,10 +26,8 @@ public class GameController : MonoBehaviour
     public void OnButtonClick()
     {
         //获取用户输入的用户名、密码
-        string username = Username.GetComponentInChildren<Text>().text;
-        // The text is read from the child Text component, so a password field shows its masked
-        // characters here, not the typed value.
-        string password = Password.GetComponentInChildren<Text>().text;
+        string username = Username.text;
+        string password = Password.text;
 
         //如果为指定的游戏账号，直接进入游戏
         if (username == "10000001"&&password=="<PASSWORD>")

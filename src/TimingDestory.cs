@@ -15,10 +15,10 @@ public class TimingDestory : MonoBehaviour
             //通过循环删掉多余的对象
             foreach (RectTransform tr in transform.GetComponentsInChildren<RectTransform>())
             {
-                //遇到当前对象跳出循环
+                //跳过当前对象
                 if (tr.gameObject == this.gameObject)
                 {
-                    break;
+                    continue;
                 }
                 
                 Destroy(tr.gameObject);
