@@ -37,8 +37,11 @@ public static class Player
             case "tabs":
                 GameObject multi = UiRoot("MultiView");
                 GameObject tabs = Node(multi, "node_Tabs");
-                Node(tabs, "btn_Tab_1").AddComponent<Toggle>().isOn = true;
-                Node(tabs, "btn_Tab_2").AddComponent<Toggle>();
+                Toggle tab1 = Node(tabs, "btn_Tab_1").AddComponent<Toggle>(), tab2 = Node(tabs, "btn_Tab_2").AddComponent<Toggle>();
+                tab1.isOn = true;
+                // One tab on at a time, as the scene's toggle group keeps them.
+                tab1.onValueChanged.AddListener(on => { if (on) tab2.isOn = false; });
+                tab2.onValueChanged.AddListener(on => { if (on) tab1.isOn = false; });
                 Node(Node(multi, "page_1"), "txt_Page").AddComponent<Text>().text = "page 1";
                 Node(Node(multi, "page_2"), "txt_Page").AddComponent<Text>().text = "page 2";
                 multi.transform.Find("page_1").gameObject.AddComponent<MoveViewLogic>();
