@@ -11,5 +11,5 @@ public enum EventDefine
     UpdateRole   = 1004,
     UpdatePoint  =1005,
     AppSwitchBackground = 1006,
-    AppSwitchForeground=1006,
+    AppSwitchForeground=1007,
  }

@@ -98,9 +98,7 @@ public class GameViewLogic : BCUIPage
         btn_Set.onClick.AddListener(onSetClick);
 
         Singleton<NotifacitionCenter>.Instance.AddListener(EventDefine.AppSwitchBackground, onAppSwitchBackground);
-        // Registered on the same event as the background handler, so the foreground logic runs on
-        // that event.
-        Singleton<NotifacitionCenter>.Instance.AddListener(EventDefine.AppSwitchBackground, onAppSwitchForeground);
+        Singleton<NotifacitionCenter>.Instance.AddListener(EventDefine.AppSwitchForeground, onAppSwitchForeground);
         onLoadPage();
 
         timer = Timer.Register(1f, null, onUpdate, isLooped: true);

@@ -40,9 +40,7 @@ public class SDKManager : Singleton<SDKManager>
         if (pause == false)
         {
 
-            // Both branches send the same AppSwitchBackground event, so listeners can't tell pause
-            // from resume by the event.
-            Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.AppSwitchBackground));
+            Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.AppSwitchForeground));
         }
         else //进入后台
         {
