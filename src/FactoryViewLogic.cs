@@ -368,6 +368,8 @@ public class FactoryViewLogic : BCUIPage
 
     private void onShopBuffOver(object o)
     {
+        // The listener stays after Close; a closed page has nothing to redraw.
+        if (transform == null) return;
 
         for (int i = 0; i < comp_Factorys.Length; i++)
         {

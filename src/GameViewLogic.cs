@@ -231,12 +231,20 @@ public class GameViewLogic : BCUIPage
 
     private void checkShop()
     {
+        // A buff in its last second runs out on this tick.
+        bool buffOver = cacheShop.GetShopData((int)ShopType.FirepowerDaily).Time == 1 || cacheShop.GetShopData((int)ShopType.CogDaily).Time == 1;
 
         // Buff timers count down one second per tick.
         cacheShop.ReduceTime((int)ShopType.FirepowerDaily, 1);
         cacheShop.ReduceTime((int)ShopType.CogDaily, 1);
 
         cacheShop.FastPersist<MShop>();
+
+        // PowerView and FactoryView then drop the doubled rate.
+        if (buffOver)
+        {
+            Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.ShopBuffOver));
+        }
     }
 
     private void checkFactory()
