@@ -116,7 +116,7 @@ public class MaterialShopViewLogic : BCUIPage
         var materialId = dataBusiness.MaterialId;
         var dataMaterial = dalMaterial.GetDataById(materialId);
 
-        txt_Name.text = GameUtil.TextToRichText(dataMaterial.Name, dataMaterial.Quality - 1);
+        txt_Name.text = GameUtil.TextToRichText(dataMaterial.Name, dataMaterial.Quality);
         txt_Count.text = "x" + dataBusiness.Count;
         txt_Cost.text = "钻石x" + GameUtil.NumToString(dataBusiness.Cost);
         txt_Exp.text = "经验+" + dataMaterial.Exp + "/个";
@@ -158,7 +158,7 @@ public class MaterialShopViewLogic : BCUIPage
 
             var materialId = dataBusiness.MaterialId;
             var dataMaterial = dalMaterial.GetDataById(materialId);
-            GameUtil.ShowMessage("购买成功，获得材料" + GameUtil.TextToRichText(dataMaterial.Name, dataMaterial.Quality - 1) + "x" + dataBusiness.Count);
+            GameUtil.ShowMessage("购买成功，获得材料" + GameUtil.TextToRichText(dataMaterial.Name, dataMaterial.Quality) + "x" + dataBusiness.Count);
             Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.CurrencyUpdate, null));
         };
         var msg = "确认花费钻石x" + dataBusiness.Cost + "购买升级材料吗";

@@ -83,9 +83,9 @@ public class MaterialViewLogic : BCUIPage {
         Image img_Select = comp.Find("img_Select").GetComponent<Image>();
 
         DataMaterial dataMaterial = this.dalMaterial.GetDataById(mMaterial.Id);
-        // Quality is 1-based. It is shifted to 0-based for the rich-text colour argument.
+        // Quality is 1-based, as QualityColors is indexed.
         txt_Name.text = GameUtil.TextToRichText(dataMaterial.Name,
-            dataMaterial.Quality - 1);
+            dataMaterial.Quality);
         // Start hidden and show only when this Guid is among the preselected ones.
         img_Select.gameObject.SetActive(false);
         for (int i = 0; i < this.selectGuids.Count; i++) {

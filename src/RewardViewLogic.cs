@@ -78,9 +78,9 @@ public class RewardViewLogic : BCUIPage {
         DataMaterial dataMaterial = this.dalMaterial.GetDataById(rewardId);
         string name = dataMaterial.Name;
         int quality = dataMaterial.Quality;
-        // Quality is 1-based. Quality 1 takes the first entry of QualityColors.
+        // Quality is 1-based, as QualityColors is indexed.
         txt_Name.text = GameUtil.TextToRichText(name,
-            ConstDefine.QualityColors[quality - 1]);
+            ConstDefine.QualityColors[quality]);
         txt_Count.text = "x" + reward[1];
     }
 

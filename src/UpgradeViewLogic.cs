@@ -156,7 +156,7 @@ public class UpgradeViewLogic : BCUIPage
         {
             img_Add.gameObject.SetActive(false);
             DataMaterial dataMaterial = dalMaterial.GetDataById(id);
-            txt_Name.text = GameUtil.TextToRichText(dataMaterial.Name, dataMaterial.Quality - 1);
+            txt_Name.text = GameUtil.TextToRichText(dataMaterial.Name, dataMaterial.Quality);
             txt_Count.text = "x1";
         }
     }
