@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -19,16 +17,7 @@ public class GameTests
     const string Main = "Normal/MainView/node_Main/";
     const string Factory = "Normal/FactoryView/node_Factory/";
 
-    /// <summary>The game page opened on a new save (or the given one) in a fresh process: pages start anew.</summary>
-    internal static void Game(string saveFolder = null)
-    {
-        ((IDictionary)typeof(BCUIPage).GetField("allPages", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-        World.Start("main", saveFolder);
-        BCUIPage.ShowPage<GameViewLogic>();
-        GameUtil.ShowTop(true);
-        BCUIPage.FindPage("StartViewLogic").Hide();
-        World.Frames(1);
-    }
+    internal static void Game(string saveFolder = null) => World.StartGame(saveFolder);
 
     /// <summary>Clicks a live button and lets a frame run (pending destroys, ad answers).</summary>
     internal static void Click(string path)

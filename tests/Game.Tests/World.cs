@@ -20,14 +20,16 @@ public static class World
         Directory.CreateDirectory(SaveFolder);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", SaveFolder);
         UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Finished;
+        // A new world is a new process: the page framework's one instance per page class starts anew.
+        ((System.Collections.IDictionary)typeof(BCUIPage).GetField("allPages", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
         Player.Load(scene);
         Frames(1);
     }
 
     /// <summary>The main scene behind the start gate: the game page opened as the start button does once its checks pass.</summary>
-    public static void StartGame()
+    public static void StartGame(string saveFolder = null)
     {
-        Start();
+        Start("main", saveFolder);
         BCUIPage.ShowPage<GameViewLogic>();
         GameUtil.ShowTop(true);
         BCUIPage.FindPage("StartViewLogic").Hide();
