@@ -73,7 +73,7 @@ public class ExploreBattleViewLogic : BribeTo.UI.BCUIPage
 
         // The logs are only fetched in onComplete after 1 second, so onUpdate has nothing to play
         // until then.
-        timer = BribeTo.Timer.Timer.Register(1f, onComplete, onUpdate);
+        timer = BribeTo.Timer.Timer.Register(1f, onComplete, onUpdate, true);
         onLoadPage();
     }
 

@@ -11,6 +11,7 @@ public class PowerSelectViewLogic : BCUIPage
     private Button btn_Normal;
     private Button btn_Endless;
     private Button btn_BigMap;
+    private Button btn_Help;
     private Button btn_Back;
 
     public PowerSelectViewLogic() : base(UIType.Normal, UIMode.DoNothing, UICollider.WithBg)
@@ -27,8 +28,9 @@ public class PowerSelectViewLogic : BCUIPage
         btn_Endless.onClick.AddListener(onEndlessClick);
         btn_BigMap.onClick.AddListener(onBigMapClick);
 
-        // Back is wired on its own; the help handler below is never attached to a button in Awake.
+        btn_Help = transform.Find("btn_Help").GetComponent<Button>();
         btn_Back = transform.Find("btn_Back").GetComponent<Button>();
+        btn_Help.onClick.AddListener(onHelpClick);
         btn_Back.onClick.AddListener(onBackClick);
     }
 
