@@ -156,7 +156,9 @@ public static class Player
                 continue;
             }
             if (command.Trim() == "quit") break;
-            Console.Write(Run(command) is string output && output != "" ? output.TrimEnd('\n') + "\n" : "");
+            // As in the engine, an exception in a click's handler is logged and the player goes on.
+            try { Console.Write(Run(command) is string output && output != "" ? output.TrimEnd('\n') + "\n" : ""); }
+            catch (Exception e) { UnityEngine.Debug.LogError(e); }
         }
     }
 }

@@ -25,18 +25,19 @@ namespace UnityEngine
             Time.deltaTime = realSeconds * Time.timeScale;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += realSeconds;
-            lock (mainThread)
-                while (mainThread.Count > 0) mainThread.Dequeue()();
+            Action[] posted;
+            lock (mainThread) { posted = mainThread.ToArray(); mainThread.Clear(); }
+            foreach (Action action in posted) Safely(action);
             foreach (MonoBehaviour mb in behaviours.ToArray())
             {
                 if (mb.destroyed || !mb.isActiveAndEnabled) continue;
-                if (!mb.started) { mb.started = true; mb.SendMessage("Start"); }
-                if (!mb.destroyed && mb.isActiveAndEnabled) mb.SendMessage("Update");
+                if (!mb.started) { mb.started = true; Safely(() => mb.SendMessage("Start")); }
+                if (!mb.destroyed && mb.isActiveAndEnabled) Safely(() => mb.SendMessage("Update"));
             }
             behaviours.RemoveAll(mb => mb.destroyed);
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 foreach (Coroutine co in mb.coroutines.ToArray())
-                    if (mb.gameObject.activeInHierarchy && co.Ready()) co.Step();
+                    if (mb.gameObject.activeInHierarchy && co.Ready()) Safely(co.Step);
             foreach (MonoBehaviour mb in behaviours) mb.coroutines.RemoveAll(co => co.done);
             foreach (var d in pendingDestroys.Where(d => d.at <= Time.time).ToArray())
             {
@@ -49,7 +50,7 @@ namespace UnityEngine
         public static void Pause(bool pause)
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (!mb.destroyed) mb.SendMessage("OnApplicationPause", pause);
+                if (!mb.destroyed) Safely(() => mb.SendMessage("OnApplicationPause", pause));
         }
 
         /// <summary>Empties the world: every object, behaviour and pending call.</summary>
@@ -62,6 +63,17 @@ namespace UnityEngine
             lock (mainThread) mainThread.Clear();
             QuitRequested = false;
             Time.time = 0; Time.timeScale = 1;
+        }
+
+        /// <summary>As in the engine, an exception in a behaviour's message is logged and the frame goes on.</summary>
+        static void Safely(Action action)
+        {
+            try { action(); }
+            catch (Exception e)
+            {
+                if (e is System.Reflection.TargetInvocationException { InnerException: Exception inner }) e = inner;
+                Debug.LogError(e);
+            }
         }
 
         internal static void Post(Action action)

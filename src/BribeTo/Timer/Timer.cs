@@ -20,10 +20,10 @@ namespace BribeTo.Timer
         private readonly MonoBehaviour owner;
         private readonly bool hasOwner;
         private float elapsed;
+        private bool isCancelled;
+        private bool isCompleted;
 
-        public bool isCancelled { get; private set; }
-        public bool isCompleted { get; private set; }
-        public bool isDone => isCancelled || isCompleted || (hasOwner && owner == null);
+        private bool isDone => isCancelled || isCompleted || (hasOwner && owner == null);
 
         private Timer(float duration, Action onComplete, Action<float> onUpdate, bool isLooped, bool useRealTime, MonoBehaviour owner)
         {
