@@ -1,10 +1,6 @@
 using System;
-using System.IO;
-using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using BribeTo.UI;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -347,25 +343,7 @@ public class GameServerTests : IClassFixture<Server>
         GameTests.Click("Normal/OfflineView/node_Tip/btn_Sure");
 
         // The time server answers ten minutes ahead.
-        Server.Stop();
-        var clock = new TcpListener(IPAddress.Loopback, Server.Port);
-        clock.Start();
-        Task.Run(() =>
-        {
-            try
-            {
-                while (true)
-                {
-                    using var client = clock.AcceptTcpClient();
-                    var stream = client.GetStream();
-                    var request = new StreamReader(stream);
-                    while (request.ReadLine() is { Length: > 0 }) { }
-                    string body = "{\"data\":{\"t\":\"" + (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + 600000) + "\"}}";
-                    stream.Write(Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
-                }
-            }
-            catch { }
-        });
+        TcpListener clock = Server.AnswerClock(600000);
         try
         {
             player.SetTick((int)GameUtil.NowTick() - 150);

@@ -1,8 +1,5 @@
 using System;
-using System.Net;
 using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using AlmeDex.Http;
 using BribeTo.UI;
 using Newtonsoft.Json;
@@ -79,20 +76,7 @@ public class ServerDownTests
         World.Run("click Normal/StartView/node_Start");
         Assert.Contains("txt_Msg 获取数据失败，请联网重试！", World.Show());
 
-        var listener = new TcpListener(IPAddress.Loopback, Server.Port);
-        listener.Start();
-        Task.Run(async () =>
-        {
-            while (true)
-            {
-                using TcpClient client = await listener.AcceptTcpClientAsync();
-                var stream = client.GetStream();
-                await stream.ReadAsync(new byte[4096]);
-                string body = "{\"data\":{\"t\":\"" + (GameUtil.GetTick() - 6 * 60 * 1000) + "\"}}";
-                await stream.WriteAsync(Encoding.ASCII.GetBytes(
-                    "HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
-            }
-        });
+        TcpListener listener = Server.AnswerClock(-6 * 60 * 1000);
         try
         {
             World.Start();

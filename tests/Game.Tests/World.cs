@@ -106,6 +106,31 @@ public sealed class Server : IDisposable
 
     public void Dispose() => Stop();
 
+    /// <summary>In the server's place, answers every call with a clock <paramref name="offsetMs"/> off; stop the listener to end it.</summary>
+    public static TcpListener AnswerClock(long offsetMs)
+    {
+        Stop();
+        var listener = new TcpListener(System.Net.IPAddress.Loopback, Port);
+        listener.Start();
+        System.Threading.Tasks.Task.Run(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    using TcpClient client = listener.AcceptTcpClient();
+                    var stream = client.GetStream();
+                    var request = new StreamReader(stream);
+                    while (request.ReadLine() is { Length: > 0 }) { }
+                    string body = "{\"data\":{\"t\":\"" + (GameUtil.GetTick() + offsetMs) + "\"}}";
+                    stream.Write(System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
+                }
+            }
+            catch (SocketException) { }
+        });
+        return listener;
+    }
+
     static int FreePort()
     {
         var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
