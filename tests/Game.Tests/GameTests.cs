@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using BribeTo.UI;
