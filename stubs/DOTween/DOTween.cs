@@ -13,11 +13,9 @@ namespace DG.Tweening
     {
         internal int loops = 1;
         internal Ease ease = Ease.OutQuad;
-        internal bool killed;
 
         /// <summary>Plays <paramref name="dt"/> seconds; true when the tween has ended.</summary>
         internal abstract bool Step(float dt);
-        public void Kill() => killed = true;
     }
 
     public class Tweener : Tween
@@ -39,7 +37,7 @@ namespace DG.Tweening
 
         internal override bool Step(float dt)
         {
-            if (killed || target == null) return true;
+            if (target == null) return true;
             if (!started) { from = get(); started = true; }
             elapsed += dt;
             float t = duration <= 0 ? 1 : Math.Min(1f, elapsed / duration);
@@ -60,7 +58,6 @@ namespace DG.Tweening
 
         internal override bool Step(float dt)
         {
-            if (killed) return true;
             while (index < items.Count)
             {
                 if (items[index] is TweenCallback callback) { index++; callback(); continue; }

@@ -24,7 +24,6 @@ namespace UnityEngine
             Time.unscaledDeltaTime = realSeconds;
             Time.deltaTime = realSeconds * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.realtimeSinceStartup += realSeconds;
             Action[] posted;
             lock (mainThread) { posted = mainThread.ToArray(); mainThread.Clear(); }
             foreach (Action action in posted) Safely(action);
@@ -80,9 +79,6 @@ namespace UnityEngine
         {
             lock (mainThread) mainThread.Enqueue(action);
         }
-
-        /// <summary>The scene's root objects.</summary>
-        public static IEnumerable<GameObject> Roots => roots.ToArray();
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -139,7 +135,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float realtimeSinceStartup { get; internal set; }
         public static float timeScale = 1f;
     }
 }

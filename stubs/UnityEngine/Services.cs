@@ -19,7 +19,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError { get; private set; }
-        public long responseCode { get; private set; }
         public DownloadHandler downloadHandler = new DownloadHandler();
 
         public static UnityWebRequest Get(string url) => new UnityWebRequest { url = url };
@@ -40,7 +39,6 @@ namespace UnityEngine.Networking
                 catch (Exception e) { fault = e.InnerException?.Message ?? e.Message; }
                 Engine.Post(() =>
                 {
-                    responseCode = code;
                     downloadHandler.text = body ?? "";
                     isNetworkError = fault != null;
                     isHttpError = fault == null && code >= 400;
