@@ -14,8 +14,6 @@ public class GameTests
     const string Main = "Normal/MainView/node_Main/";
     const string Factory = "Normal/FactoryView/node_Factory/";
 
-    internal static void Game(string saveFolder = null) => World.StartGame(saveFolder);
-
     /// <summary>Clicks a live button and lets a frame run (pending destroys, ad answers).</summary>
     internal static void Click(string path)
     {
@@ -30,7 +28,7 @@ public class GameTests
     [Fact]
     public void J5_TabsSwitchPagesAndOpeningPaysOfflineGoldAndRestocks()
     {
-        Game();
+        World.StartGame();
         Assert.Contains("Normal/MainView/node_Main/btn_Factory", World.Show());
         Assert.Contains("PopUp/TopView/node_Resource/node_Gold/txt_Gold 1000", World.Show());
         Assert.True(Selected("btn_Main") && !Selected("btn_Shop"));
@@ -57,7 +55,7 @@ public class GameTests
         World.Cache<CacheRefresh>().FastPersist<MRefresh>();
         string stock = World.Cache<CacheMaterialShop>().GetAllBusinesses()[0].Guid;
 
-        Game(World.SaveFolder);
+        World.StartGame(World.SaveFolder);
         Match paid = Regex.Match(World.Show(), "Normal/OfflineView/node_Tip/txt_Tip 离线时长: 00:01:4[01].*获得: 金币x(10[01])！");
         Assert.True(paid.Success, World.Show());
         long gold = Gold;
@@ -70,7 +68,7 @@ public class GameTests
     [Fact]
     public void J6_TickCountsBuffsDownProducesAndPaysAndEndsBuffs()
     {
-        Game();
+        World.StartGame();
         var shop = World.Cache<CacheShop>();
         World.Cache<CachePower>().SetPowerKinds(1);
         shop.SetEatData(1);
@@ -104,7 +102,7 @@ public class GameTests
     [Fact]
     public void J9_MainMenuOpensTheFactoryAndGatesTheRest()
     {
-        Game();
+        World.StartGame();
         foreach (string button in new[] { "btn_Explore", "btn_BlackMarket", "btn_MaterialShop" })
         {
             Click(Main + button);
@@ -120,7 +118,7 @@ public class GameTests
     [Fact]
     public void J10_FactoryUpgradesCollectsAndRecruits()
     {
-        Game();
+        World.StartGame();
         Click(Main + "btn_Factory");
         Click(Factory + "comp_Factory_1/btn_Upgrade");
         Assert.Contains("txt_Msg 空闲的工人已经不够啦！", World.Show());
@@ -157,7 +155,7 @@ public class GameTests
     [Fact]
     public void J14_ShopSlotsPayAfterFinishedAdsOnly()
     {
-        Game();
+        World.StartGame();
         var shop = World.Cache<CacheShop>();
         Click(Menu + "btn_Shop");
         Advertisement.NextResult = ShowResult.Failed;
@@ -188,7 +186,7 @@ public class GameTests
     [Fact]
     public void J15_J16_RoleShowsBodiesAndUpgradeTurnsMaterialsIntoLevels()
     {
-        Game();
+        World.StartGame();
         World.Cache<CachePower>().SetUnlock(50);
         World.Cache<CachePower>().SetPowerKinds(50);
         Click(Menu + "btn_Role");
@@ -234,7 +232,7 @@ public class GameTests
     [Fact]
     public void J26_SettingsSwitchesFlipPersistAndMuteTheClick()
     {
-        Game();
+        World.StartGame();
         Click(Menu + "btn_Set");
         Assert.Contains("Normal/SetView/txt_Id 账号: 未创建角色", World.Show());
         Click("Normal/SetView/node_Recruit/btn_Open");
@@ -260,7 +258,7 @@ public class GameTests
         Assert.Contains("OpenURL http://shang.qq.com/", printed.ToString());
 
         // Restarted: the switches hold, voice stays muted, and the factory shows the single buttons.
-        Game(World.SaveFolder);
+        World.StartGame(World.SaveFolder);
         Assert.True(GameObject.Find("Main Camera").GetComponent<AudioSource>().mute);
         Click(Main + "btn_Factory");
         Assert.DoesNotContain("btn_OnekeyUpgrade", World.Show());
@@ -272,7 +270,7 @@ public class GameTests
     [Fact]
     public void J33_DialogsConfirmCloseAndHonourFalseFlags()
     {
-        Game();
+        World.StartGame();
         int called = 0;
         BCUIPage.ShowPage<CommonTipViewLogic>(new Message(() => called++, "确定吗|false|false"));
         Assert.Contains("Normal/CommonTipView/node_Tip/txt_Tip 确定吗", World.Show());
@@ -311,12 +309,12 @@ public class GameServerTests : IClassFixture<Server>
     [Fact]
     public void J7_OpeningUploadsTheRoleAndFetchesTheBoard()
     {
-        GameTests.Game();
+        World.StartGame();
         World.Cache<CachePlayer>().SetRolename("发电员");
         World.Cache<CachePlayer>().FastPersist<MPlayer>();
         GameUtil.AddResourceCount(5, 4321);
         string score = GameUtil.GetResourceCount(5).ToString();
-        GameTests.Game(World.SaveFolder);
+        World.StartGame(World.SaveFolder);
         var rank = World.Cache<CacheRank>();
         Assert.True(World.Until(() => rank.GetRankData().Exists(r => r.Role_Name == "发电员" && r.Data1 == score)));
         string username = World.Cache<CachePlayer>().GetUsername();
@@ -327,7 +325,7 @@ public class GameServerTests : IClassFixture<Server>
     [Fact]
     public void J8_ResumePaysOfflineGearsAndGoldAndAWrongClockQuits()
     {
-        GameTests.Game();
+        World.StartGame();
         var player = World.Cache<CachePlayer>();
         var factory = World.Cache<CacheFactory>();
         World.Cache<CachePower>().SetPowerKinds(1);

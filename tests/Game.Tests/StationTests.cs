@@ -8,13 +8,11 @@ public class StationTests
     const string Battle = "Normal/BattleView/";
     const string Tip = "Normal/CommonTipView/node_Tip/";
 
-    static void Click(string path) => Assert.Equal("", World.Run("click " + path));
-
     /// <summary>The game page's main menu, then stations, then the station list.</summary>
     static void OpenList()
     {
-        Click("Normal/MainView/node_Main/btn_Power");
-        Click(Select + "btn_Normal");
+        World.Click("Normal/MainView/node_Main/btn_Power");
+        World.Click(Select + "btn_Normal");
     }
 
     static bool Active(string path) => UnityEngine.GameObject.Find("UIRoot").transform.Find(path).gameObject.activeSelf;
@@ -25,18 +23,18 @@ public class StationTests
     public void J11_StationSelectGatesEndlessAndBigMapAndOpensTheList()
     {
         World.StartGame();
-        Click("Normal/MainView/node_Main/btn_Power");
-        Click(Select + "btn_Endless");
+        World.Click("Normal/MainView/node_Main/btn_Power");
+        World.Click(Select + "btn_Endless");
         Assert.Contains("需通关电站第100关", World.Show());
-        Click(Select + "btn_BigMap");
+        World.Click(Select + "btn_BigMap");
         Assert.Contains("即将开启，敬请期待！", World.Show());
-        Click(Select + "btn_Help");
+        World.Click(Select + "btn_Help");
         Assert.Contains("Normal/HelpView/node_Help/txt_Help", World.Show());
-        Click("Normal/HelpView/node_Help/btn_Close");
-        Click(Select + "btn_Normal");
+        World.Click("Normal/HelpView/node_Help/btn_Close");
+        World.Click(Select + "btn_Normal");
         Assert.Contains("Normal/PowerView/txt_Output", World.Show());
-        Click("Normal/PowerView/btn_Back");
-        Click(Select + "btn_Back");
+        World.Click("Normal/PowerView/btn_Back");
+        World.Click(Select + "btn_Back");
         Assert.DoesNotContain("PowerSelectView", World.Show());
         Assert.DoesNotContain("PowerView", World.Show());
     }
@@ -53,21 +51,21 @@ public class StationTests
         Assert.Contains(List + "1/txt_Tip <color=" + ConstDefine.COLOR_RED + ">未解锁</color>", screen);
         Assert.Contains("Normal/PowerView/txt_Output 当前产出:0金币/秒", screen);
         Assert.DoesNotContain("txt_Double", screen);
-        Click(List + "1");
+        World.Click(List + "1");
         Assert.Contains("当前电机尚未解锁", World.Show());
-        Click("Normal/PowerView/btn_Back");
+        World.Click("Normal/PowerView/btn_Back");
         World.Frames(1);
 
         var power = World.Cache<CachePower>();
         power.SetPowerKinds(1);
         power.SetUnlock(2);
         World.Cache<CacheShop>().GetShopData(2).Time = 60;
-        Click(Select + "btn_Normal");
+        World.Click(Select + "btn_Normal");
         screen = World.Show();
         Assert.Contains(List + "0/txt_Tip +1金/秒", screen);
         Assert.Contains("Normal/PowerView/txt_Output 当前产出:2金币/秒", screen);
         Assert.Contains("Normal/PowerView/txt_Double", screen);
-        Click(List + "0");
+        World.Click(List + "0");
         Assert.Contains("当前电机已通关", World.Show());
     }
 
@@ -76,13 +74,13 @@ public class StationTests
     {
         World.StartGame();
         OpenList();
-        Click(List + "0");
+        World.Click(List + "0");
         Assert.Contains(Battle + "txt_Id 1号电站", World.Show());
         Assert.True(World.Until(() => World.Show().Contains("胜利啦！"), 120));
         Assert.InRange(GameUtil.GetResourceCount(3), 1500, 1501);
         var power = World.Cache<CachePower>();
         Assert.Equal((1, 0), (power.GetUnlock(1), power.GetUnlock(2)));
-        Click(Tip + "btn_Sure");
+        World.Click(Tip + "btn_Sure");
         World.Frames(1);
         string screen = World.Show();
         Assert.DoesNotContain("BattleView", screen);
@@ -96,31 +94,31 @@ public class StationTests
     {
         World.StartGame();
         OpenList();
-        Click(List + "0");
-        Click(Battle + "btn_AutoOpen");
+        World.Click(List + "0");
+        World.Click(Battle + "btn_AutoOpen");
         string self = Battle + "node_Self/comp_Power_";
-        Click(self + "1");
+        World.Click(self + "1");
         Assert.True(Active(self + "1/img_Red") && Active(self + "2/img_Yellow") && Active(self + "3/img_Yellow"));
         Assert.StartsWith("not clickable", World.Run("click " + self + "4"));
-        Click(self + "1");
+        World.Click(self + "1");
         Assert.False(Active(self + "1/img_Red") || Active(self + "2/img_Yellow"));
-        Click(self + "1");
-        Click(self + "2");
+        World.Click(self + "1");
+        World.Click(self + "2");
         Assert.False(Active(self + "1/img_Red") || Active(self + "2/img_Yellow"));
         Assert.True(World.Until(() => Line(self + "2/txt_Gear") == self + "2/txt_Gear 8", 5));
 
-        Click(Battle + "btn_Back");
+        World.Click(Battle + "btn_Back");
         Assert.Contains(Tip + "txt_Tip 确定要退出战斗吗？", World.Show());
-        Click(Tip + "btn_Sure");
+        World.Click(Tip + "btn_Sure");
         World.Frames(1);
         Assert.DoesNotContain("BattleView", World.Show());
 
         GameUtil.AddResourceCount(2, -10);
-        Click(List + "0");
+        World.Click(List + "0");
         Assert.Contains("当前齿轮数量小于敌方数量", World.Show());
-        Click(Tip + "btn_Sure");
+        World.Click(Tip + "btn_Sure");
         Assert.True(World.Until(() => World.Show().Contains("失败了！"), 5));
-        Click(Tip + "btn_Sure");
+        World.Click(Tip + "btn_Sure");
         World.Frames(1);
         Assert.DoesNotContain("BattleView", World.Show());
         Assert.Equal(0, World.Cache<CachePower>().GetUnlock(1));

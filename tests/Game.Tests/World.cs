@@ -59,6 +59,9 @@ public static class World
 
     public static string Run(string command) => Player.Run(command);
 
+    /// <summary>Clicks a live button or toggle, as the player's click command does.</summary>
+    public static void Click(string path) => Assert.Equal("", Run("click " + path));
+
     public static string Show() => Player.Show();
 
     public static T Cache<T>() where T : class => Singleton<CacheManager>.Instance.GetCache(typeof(T).Name) as T;
