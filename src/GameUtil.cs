@@ -56,12 +56,12 @@ public class GameUtil
         }
         else if (num > 100000000)
         {
-            return System.Math.Round(Mathf.FloorToInt(num / 100000000f * 100) * 0.01,2).ToString() + "亿";
+            return System.Math.Round(num / 1000000 * 0.01,2).ToString() + "亿";
          
         }
         else
         {
-            return System.Math.Round((Mathf.FloorToInt(num / 10000f * 100)) * 0.01,2).ToString() + "万";
+            return System.Math.Round((num / 100) * 0.01,2).ToString() + "万";
         }
     }
     /// <summary>
@@ -77,11 +77,11 @@ public class GameUtil
         }
         else if (num > 100000000)
         {
-            return System.Math.Round(System.Math.Round(num / 100000000 * 100,0) * 0.01, 2).ToString() + "亿";
+            return System.Math.Round(System.Math.Round(num / 1000000,0) * 0.01, 2).ToString() + "亿";
         }
         else
         {
-            return System.Math.Round((Mathf.FloorToInt((float)num / 10000f * 100)) * 0.01, 2).ToString() + "万";
+            return System.Math.Round(((long)num / 100) * 0.01, 2).ToString() + "万";
         }
     }
 

@@ -90,6 +90,10 @@ public class StartTests
         Assert.Equal("9999", GameUtil.NumToString(9999L));
         Assert.Equal("12.34万", GameUtil.NumToString(123456L));
         Assert.Equal("1.23亿", GameUtil.NumToString(123456789L));
+        Assert.Equal("1.05万", GameUtil.NumToString(10500L));
+        Assert.Equal("2.1万", GameUtil.NumToString(21000L));
+        Assert.Equal("2.1亿", GameUtil.NumToString(210000000L));
+        Assert.Equal("2.1万", GameUtil.NumToString(21000.0));
         Assert.Equal("01:02:05", GameUtil.SecToHourStr(3725));
         Assert.Equal("02:05", GameUtil.SecToHourStr(3725, true));
 
