@@ -163,10 +163,12 @@ public class ExploreBattleViewLogic : BribeTo.UI.BCUIPage
                     break;
                 case LogType.Win:
                     BribeTo.Timer.Timer.Cancel(timer);
+                    Time.timeScale = 1;
                     doWin();
                     break;
                 case LogType.Fail:
                     BribeTo.Timer.Timer.Cancel(timer);
+                    Time.timeScale = 1;
                     doFail();
                     break;
                 default:
@@ -346,7 +348,7 @@ public class ExploreBattleViewLogic : BribeTo.UI.BCUIPage
             GameUtil.ShowMessage("三十六计, 走为上计, 咻 !", false);
             Close();
             // Cancelling the timer and resetting timeScale to 1 keep the rest of the game from
-            // running sped up after leaving. This happens only once the retreat is confirmed.
+            // running sped up after leaving, as a win or a loss does.
             BribeTo.Timer.Timer.Cancel(timer);
             curTick = 0;
             logList = new List<Log>();

@@ -136,6 +136,7 @@ public class ExploreTests
         World.Click(Tip + "btn_Sure");
         World.Frames(1);
         Assert.DoesNotContain("ExploreBattleView", World.Show());
+        Assert.Equal(1, UnityEngine.Time.timeScale);
     }
 
     [Fact]
