@@ -547,9 +547,16 @@ public class GameViewLogic : BCUIPage
             return;
         }
         cachePlayer.SetTick((int)nowTick);
-        // Buff timers lose the whole offline duration before the time check runs.
+        // Buff timers lose the whole offline duration before the time check runs. A buff that
+        // runs out here is announced as on a tick.
+        int fireTime = cacheShop.GetShopData((int)ShopType.FirepowerDaily).Time;
+        int cogTime = cacheShop.GetShopData((int)ShopType.CogDaily).Time;
         cacheShop.ReduceTime((int)ShopType.FirepowerDaily, (int)offline);
         cacheShop.ReduceTime((int)ShopType.CogDaily, (int)offline);
+        if ((fireTime > 0 && fireTime <= offline) || (cogTime > 0 && cogTime <= offline))
+        {
+            Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.ShopBuffOver));
+        }
         Singleton<BCTime>.Instance.GetTimetamp(onCheckTimeStamp);
     }
 

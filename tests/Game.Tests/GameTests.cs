@@ -330,12 +330,18 @@ public class GameServerTests : IClassFixture<Server>
         var factory = World.Cache<CacheFactory>();
         World.Cache<CachePower>().SetPowerKinds(1);
         factory.SetLevelUp(1, 2);
+        // A gear buff with 100 s left runs out while away, and the open factory page redraws.
+        World.Cache<CacheShop>().SetEatData(1);
+        World.Cache<CacheShop>().ReduceTime(1, 1700);
+        World.Click("Normal/MainView/node_Main/btn_Factory");
+        Assert.Contains("comp_Factory_1/txt_CurLevel 单个工人产出:0.2个/分钟", World.Show());
         int away = (int)GameUtil.NowTick() - 150;
         player.SetTick(away);
         World.Run("pause");
         Assert.Equal(away, player.GetTick());
         World.Run("resume");
         Assert.True(World.Until(() => World.Show().Contains("OfflineView")));
+        Assert.Contains("comp_Factory_1/txt_CurLevel 单个工人产出:0.1个/分钟", World.Show());
         Assert.Equal(6, factory.GetOutputById(1));
         Assert.Equal(2, factory.GetOutputById(2));
         Assert.Matches("获得: 金币x15[01]！", World.Show());
