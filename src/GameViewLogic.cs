@@ -231,17 +231,24 @@ public class GameViewLogic : BCUIPage
 
     private void checkShop()
     {
-        // A buff in its last second runs out on this tick.
-        bool buffOver = cacheShop.GetShopData((int)ShopType.FirepowerDaily).Time == 1 || cacheShop.GetShopData((int)ShopType.CogDaily).Time == 1;
 
         // Buff timers count down one second per tick.
-        cacheShop.ReduceTime((int)ShopType.FirepowerDaily, 1);
-        cacheShop.ReduceTime((int)ShopType.CogDaily, 1);
+        reduceBuffTime(1);
 
         cacheShop.FastPersist<MShop>();
+    }
 
-        // PowerView and FactoryView then drop the doubled rate.
-        if (buffOver)
+    /// <summary>
+    /// Both buff timers lose the given seconds. A buff that runs out here makes PowerView and
+    /// FactoryView drop the doubled rate.
+    /// </summary>
+    private void reduceBuffTime(int seconds)
+    {
+        int fireTime = cacheShop.GetShopData((int)ShopType.FirepowerDaily).Time;
+        int cogTime = cacheShop.GetShopData((int)ShopType.CogDaily).Time;
+        cacheShop.ReduceTime((int)ShopType.FirepowerDaily, seconds);
+        cacheShop.ReduceTime((int)ShopType.CogDaily, seconds);
+        if ((fireTime > 0 && fireTime <= seconds) || (cogTime > 0 && cogTime <= seconds))
         {
             Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.ShopBuffOver));
         }
@@ -547,16 +554,8 @@ public class GameViewLogic : BCUIPage
             return;
         }
         cachePlayer.SetTick((int)nowTick);
-        // Buff timers lose the whole offline duration before the time check runs. A buff that
-        // runs out here is announced as on a tick.
-        int fireTime = cacheShop.GetShopData((int)ShopType.FirepowerDaily).Time;
-        int cogTime = cacheShop.GetShopData((int)ShopType.CogDaily).Time;
-        cacheShop.ReduceTime((int)ShopType.FirepowerDaily, (int)offline);
-        cacheShop.ReduceTime((int)ShopType.CogDaily, (int)offline);
-        if ((fireTime > 0 && fireTime <= offline) || (cogTime > 0 && cogTime <= offline))
-        {
-            Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.ShopBuffOver));
-        }
+        // Buff timers lose the whole offline duration before the time check runs.
+        reduceBuffTime((int)offline);
         Singleton<BCTime>.Instance.GetTimetamp(onCheckTimeStamp);
     }
 
