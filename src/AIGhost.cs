@@ -178,6 +178,7 @@ public class AIGhost
         moveTick += dt;
         if (moveTick >= moveInterval)
         {
+            moveTick = 0;
             move();
         }
     }

@@ -57,7 +57,8 @@ public class AIManager: Singleton<AIManager>
     /// <param name="mPoint"></param>
     public void PointToMove(MPowerPoint mPoint)
     {
-        // Each call moves one step: a twentieth of the plan, at least 1, capped at what remains.
+        // Each call moves one step: a twentieth of the plan, at least 1, capped at what remains
+        // and at what the point holds.
         // With MaxMove 45, 22 steps of 2 and one of 1 take 23 calls; with MaxMove 10 it takes 10
         // calls of 1.
         if (mPoint.MonsterToPoint != null)
@@ -71,6 +72,7 @@ public class AIManager: Singleton<AIManager>
             {
                 move = maxMove - from.MonsterMove;
             }
+            move = System.Math.Min((long) from.MonsterCount, move);
 
             // Forces are only transferred here, not fought. The target's Monster count only grows.
             from.MonsterCount -= move;
@@ -102,6 +104,7 @@ public class AIManager: Singleton<AIManager>
             {
                 move = maxMove - from.SelfMove;
             }
+            move = System.Math.Min((long) from.SelfCount, move);
 
             from.SelfCount -= move;
             to.SelfCount += move;

@@ -230,8 +230,8 @@ public class BattleViewLogic : BCUIPage
     }
 
     /// <summary>
-    /// Moves about 5% of SelfMaxMove per step, at least 1. The last step is clamped so the total
-    /// moved equals SelfMaxMove, and then the order is cleared.
+    /// Moves about 5% of SelfMaxMove per step, at least 1, and never more than the point holds. The
+    /// last step is clamped so the total moved equals SelfMaxMove, and then the order is cleared.
     /// </summary>
     void pointToMove(MPowerPoint point)
     {
@@ -246,6 +246,7 @@ public class BattleViewLogic : BCUIPage
             {
                 add = max - (long)selfP.SelfMove;
             }
+            add = System.Math.Min((long)selfP.SelfCount, add);
             selfP.SelfCount = (long)selfP.SelfCount - add;
             toP.SelfCount = (long)toP.SelfCount + add;
 

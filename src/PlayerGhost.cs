@@ -168,6 +168,7 @@ public class PlayerGhost
         moveTick += dt;
         if (moveTick >= moveInterval)
         {
+            moveTick = 0;
             move();
         }
     }

@@ -90,6 +90,37 @@ public class StationTests
     }
 
     [Fact]
+    public void J13_GhostsMoveOncePerIntervalAndNoMoreThanAPointHolds()
+    {
+        var points = Enumerable.Range(0, 10).Select(i => new MPowerPoint { Id = i }).ToList();
+        // Each plans to send 40, 2 a step, from a point of 5.
+        points[0].MonsterCount = 5;
+        points[0].MonsterToPoint = points[1];
+        points[0].MonsterMaxMove = 40;
+        points[5].SelfCount = 5;
+        points[5].SelfToPoint = points[6];
+        points[5].SelfMaxMove = 40;
+        var ai = new Level1AI();
+        ai.SetMPoints(points);
+        var player = new PlayerGhost();
+        player.SetMPoints(points);
+        // Four updates of 0.012 s reach the 0.02 s move interval twice and the 0.05 s think never.
+        for (int i = 0; i < 4; i++)
+        {
+            ai.Update(0.012f);
+            player.Update(0.012f);
+        }
+        Assert.Equal((1L, 4L), ((long)points[0].MonsterCount, (long)points[1].MonsterCount));
+        Assert.Equal((1L, 4L), ((long)points[5].SelfCount, (long)points[6].SelfCount));
+
+        // The next step of 2 finds 1 left.
+        Singleton<AIManager>.Instance.PointToMove(points[0]);
+        Singleton<AIManager>.Instance.SelfPointToMove(points[5]);
+        Assert.Equal((0L, 5L), ((long)points[0].MonsterCount, (long)points[1].MonsterCount));
+        Assert.Equal((0L, 5L), ((long)points[5].SelfCount, (long)points[6].SelfCount));
+    }
+
+    [Fact]
     public void J13_ManualMovesGoToNeighboursBackConfirmsAndNoGearsLoses()
     {
         World.StartGame();
@@ -106,6 +137,15 @@ public class StationTests
         World.Click(self + "2");
         Assert.False(Active(self + "1/img_Red") || Active(self + "2/img_Yellow"));
         Assert.True(World.Until(() => Line(self + "2/txt_Gear") == self + "2/txt_Gear 8", 5));
+
+        // The point sends 6 of its 8 back, then an attack leaves it 2: it never sends more than it holds.
+        var points = (System.Collections.Generic.List<MPowerPoint>)typeof(BattleViewLogic)
+            .GetField("mPoints", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .GetValue(BribeTo.UI.BCUIPage.FindPage("BattleViewLogic"));
+        World.Click(self + "2");
+        World.Click(self + "1");
+        points[6].SelfCount = 2;
+        Assert.False(World.Until(() => points[6].SelfCount < 0, 1));
 
         World.Click(Battle + "btn_Back");
         Assert.Contains(Tip + "txt_Tip 确定要退出战斗吗？", World.Show());
