@@ -115,8 +115,10 @@ public class FactoryViewLogic : BCUIPage
     public override void Close()
     {
         base.Close();
-        // Stops the looping timer so it no longer touches this page's texts after closing.
+        // Stops the looping timer and the buff listener so they no longer touch this page's texts
+        // after closing; the next opening adds the listener again.
         timer.Cancel();
+        Singleton<NotifacitionCenter>.Instance.RemoveListener(EventDefine.ShopBuffOver, onShopBuffOver);
     }
 
     /// <summary>
@@ -368,8 +370,6 @@ public class FactoryViewLogic : BCUIPage
 
     private void onShopBuffOver(object o)
     {
-        // The listener stays after Close; a closed page has nothing to redraw.
-        if (transform == null) return;
 
         for (int i = 0; i < comp_Factorys.Length; i++)
         {

@@ -317,11 +317,11 @@ public class MapViewLogic : BCUIPage
 
         // Weighted draw. The value is walked across the maps, subtracting each weight, until it
         // falls within one. Returns null if no map is chosen.
-        int randomValue = GameUtil.RandomNumber(0, weight - 1);
+        int randomValue = GameUtil.RandomNumber(0, weight);
         for (int i = 0; i < dataMaps.Count; i++)
         {
             int weightValue = dataMaps[i].Weight;
-            if (randomValue <= weightValue)
+            if (randomValue < weightValue)
             {
                 return dataMaps[i];
             }
@@ -381,8 +381,10 @@ public class MapViewLogic : BCUIPage
     private void onBackClick()
     {
         Singleton<AudioManager>.Instance.PlayClickEffect();
-        // Stop the one-second timer so it no longer updates this page after it closes.
+        // Stop the one-second timer and the stamina listener so they no longer update this page
+        // after it closes.
         timer.Cancel();
+        Singleton<NotifacitionCenter>.Instance.RemoveListener(EventDefine.UpdatePoint, onUpdatePoint);
         Close();
     }
 }

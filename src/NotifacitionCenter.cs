@@ -104,8 +104,15 @@ public class NotifacitionCenter : Singleton<NotifacitionCenter>
         }
 
         Debug.Log("NotifacitionCenter: 移除监视" + type);
-        // Delegate.Remove drops only the last matching occurrence of the listener.
-        notifications[type] = (EventListenerDelegate)Delegate.Remove(notifications[type], listener);
+        // Delegate.Remove drops only the last matching occurrence of the listener. A type left
+        // with no listener is dropped, as if it had never had one.
+        EventListenerDelegate delegates = null;
+        notifications.TryGetValue(type, out delegates);
+        delegates = (EventListenerDelegate)Delegate.Remove(delegates, listener);
+        if (delegates == null)
+            notifications.Remove(type);
+        else
+            notifications[type] = delegates;
     }
 
     //移除所有监听

@@ -47,7 +47,7 @@ public class PowerViewLogic : BCUIPage
         btn_Help.onClick.AddListener(onHelpClick);
         btn_Back.onClick.AddListener(onBackClick);
 
-        // Listeners are added each time a page instance wakes; nothing shown here removes them.
+        // Listeners are added each time a page instance wakes and removed when it closes.
         Singleton<NotifacitionCenter>.Instance.AddListener(EventDefine.BattleWin, onBattleWin);
         Singleton<NotifacitionCenter>.Instance.AddListener(EventDefine.ShopBuffOver, onShopBuffOver);
 
@@ -270,6 +270,8 @@ public class PowerViewLogic : BCUIPage
     private void onBackClick()
     {
         Singleton<AudioManager>.Instance.PlayClickEffect();
+        Singleton<NotifacitionCenter>.Instance.RemoveListener(EventDefine.BattleWin, onBattleWin);
+        Singleton<NotifacitionCenter>.Instance.RemoveListener(EventDefine.ShopBuffOver, onShopBuffOver);
         Close();
     }
 }

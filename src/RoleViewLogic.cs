@@ -53,6 +53,12 @@ public class RoleViewLogic : BCUIPage
         onLoadPage();
     }
 
+    public override void Close()
+    {
+        base.Close();
+        Singleton<NotifacitionCenter>.Instance.RemoveListener(EventDefine.UpdateRole, onUpdateRole);
+    }
+
     private void onLoadPage()
     {
         mRoles = cacheRole.GetAllBodys();

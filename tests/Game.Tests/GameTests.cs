@@ -91,10 +91,10 @@ public class GameTests
         Assert.Contains("comp_Factory_1/txt_CurLevel 单个工人产出:0.1个/分钟", World.Show());
         Assert.Contains("comp_Factory_1/txt_NextLevel 当前产出:1个/分钟", World.Show());
 
-        // The gold buff ends with the factory page closed.
+        // The gold buff ends with the factory page closed, and that second still pays.
         Click("Normal/FactoryView/btn_Back");
         gold = Gold;
-        Assert.True(World.Until(() => Gold != gold));
+        Assert.True(World.Until(() => shop.GetShopData(2).Time == 0));
         Assert.Equal(gold + 1, Gold);
         Assert.Equal(2, World.Cache<CacheFactory>().GetOutputById(1));
     }
