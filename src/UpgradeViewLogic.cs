@@ -168,13 +168,15 @@ public class UpgradeViewLogic : BCUIPage
     }
 
     /// <summary>
-    /// An empty selection rebuilds the three empty slots and keeps the previous selectGuids.
+    /// An empty selection rebuilds the three empty slots and asks for materials again.
     /// </summary>
     public void UpdateSelect(List<string> selectGuids)
     {
         if (selectGuids.Count <= 0)
         {
+            this.selectGuids = selectGuids;
             createThreeComp();
+            txt_AddExp.text = "请选择升级材料";
             return;
         }
 

@@ -221,6 +221,16 @@ public class GameTests
         for (int i = 0; i < 3; i++) materials.AddMaterial(7);
         Click(up + "btn_AddAll");
         Assert.Contains(up + "txt_AddExp 增加经验: 86", World.Show());
+
+        // Every pick undone on the material page: nothing is added or spent.
+        Click(up + "node_Cost/node_Grid/comp_Cost_1");
+        for (int i = 0; i < 4; i++) Click(grid + "comp_Material_" + i);
+        Click("Normal/MaterialView/btn_Sure");
+        Assert.Contains(up + "txt_AddExp 请选择升级材料", World.Show());
+        Click(up + "btn_Upgrade");
+        Assert.Contains("txt_Msg 请先选择升级材料", World.Show());
+        Assert.Equal(4, materials.GetAllMaterials().Count);
+        Click(up + "btn_AddAll");
         Click(up + "btn_Upgrade");
         Assert.Contains("txt_Msg 恭喜升级！左臂等级+3", World.Show());
         Assert.Equal((4, 8), (World.Cache<CacheRole>().GetLevel(3), World.Cache<CacheRole>().GetExp(3)));
