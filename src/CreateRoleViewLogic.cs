@@ -44,11 +44,14 @@ public class CreateRoleViewLogic : BCUIPage
 
     /// <summary>
     /// Strips spaces and caps the name at 12 bytes in GB2312, where CJK characters take 2 bytes
-    /// each. Once the limit is reached, characterLimit is frozen at the current length.
+    /// each; a longer paste is cut back to fit. Once the limit is reached, characterLimit is frozen
+    /// at the current length.
     /// </summary>
     void onValueChanged(string input)
     {
         input = input.Replace(" ", "");
+        while (Encoding.GetEncoding("GB2312").GetBytes(input.ToCharArray()).Length > 12)
+            input = input.Substring(0, input.Length - 1);
 
         if(Encoding.GetEncoding("GB2312").GetBytes(input.ToCharArray()).Length >= 12)
         {

@@ -38,8 +38,8 @@ public class DalBalckMarket : BaseDal
     }
 
     /// <summary>
-    /// Needs at least one row. Example: weights 5, 3, 2 give a sum of 10. A roll of 7 passes the
-    /// first row (7 &gt; 5, leaving 2) and lands on the second (2 &lt;= 3).
+    /// Needs at least one row. Example: weights 5, 3, 2 give a sum of 10 and rolls 0 to 9. A roll of
+    /// 7 passes the first row (7 &gt;= 5, leaving 2) and lands on the second (2 &lt; 3).
     /// </summary>
     public DataBlackMarket GetRandomData()
     {
@@ -53,7 +53,7 @@ public class DalBalckMarket : BaseDal
         int curWeight = GameUtil.RandomNumber(0, maxWeght);
         for (int i = 0; i < allItems.Count; i++)
         {
-            if (curWeight <= allItems[i].Weight)
+            if (curWeight < allItems[i].Weight)
             {
                 return allItems[i];
             }

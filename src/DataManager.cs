@@ -66,7 +66,7 @@ public class DataManager : Singleton<DataManager>
         {
             filePath = "file:///" + Application.streamingAssetsPath+"/"+path;
         }
-        WWW www = new WWW(filePath);
+        using WWW www = new WWW(filePath);
         // This busy-waits on the main thread and blocks the frame until the file is read.
         while (!www.isDone)
         {

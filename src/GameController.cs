@@ -28,6 +28,8 @@ public class GameController : MonoBehaviour
         //获取用户输入的用户名、密码
         string username = Username.text;
         string password = Password.text;
+        // A new click ends the hide still pending from an earlier failure.
+        StopAllCoroutines();
 
         //如果为指定的游戏账号，直接进入游戏
         if (username == "10000001"&&password=="<PASSWORD>")
@@ -41,8 +43,7 @@ public class GameController : MonoBehaviour
             //激活提示信息物体，显示提示消息：账号或密码错误，重新输入
             ShowMessage.gameObject.SetActive(true);
             ShowMessage.text = "账号或密码输入错误，请重新输入";
-            // Each failed click starts its own one-second hide, so rapid clicks can hide a newer
-            // message early.
+            // Each failed click starts the one-second hide anew.
             StartCoroutine(time());
         }
 

@@ -253,7 +253,7 @@ public class ShopViewLogic : BCUIPage
         }
 
         // A row is re-rolled every tick. The row used is whichever was last rolled before a spawn.
-        rowChangeMiddle = UnityEngine.Random.Range(0, barragesRowPos.Length-1);
+        rowChangeMiddle = UnityEngine.Random.Range(0, barragesRowPos.Length);
         rowChangeIdx = barragesRowPos[rowChangeMiddle];
 
         // Only the oldest entry is checked each tick, so at most one barrage is removed per tick.

@@ -114,7 +114,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads file:// addresses at once.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         public string text, error;
         public bool isDone = true;
@@ -126,6 +126,8 @@ namespace UnityEngine
             try { text = File.ReadAllText(path); }
             catch (Exception e) { error = e.Message; }
         }
+
+        public void Dispose() { }
     }
 
     /// <summary>The Android device's Java bridge: here an unsigned package, so no signature is ever given.</summary>

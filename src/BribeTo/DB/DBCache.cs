@@ -34,7 +34,7 @@ namespace BribeTo.DB
             }
             // The path is the folder plus the file name, so the folder path must end with a
             // separator, as OpenDB sets it.
-            StreamReader file = File.OpenText(Singleton<DBManager>.Instance.GetPath() + cacheName);
+            using StreamReader file = File.OpenText(Singleton<DBManager>.Instance.GetPath() + cacheName);
             string contect = file.ReadToEnd();
             contect = BCEngine.Decode(contect);
             file.Close();
@@ -103,7 +103,7 @@ namespace BribeTo.DB
               
                 json = BCEngine.Encode(json);
                 
-                StreamWriter file = File.CreateText(Singleton<DBManager>.Instance.GetPath() + cacheName);
+                using StreamWriter file = File.CreateText(Singleton<DBManager>.Instance.GetPath() + cacheName);
                 file.Write(json);
                 file.Close();
             }
