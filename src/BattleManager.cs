@@ -115,10 +115,10 @@ public class BattleManager : Singleton<BattleManager>
             // int.Parse throws on any malformed entry.
             int type=int.Parse(temps[0]);
             int num=int.Parse(temps[1]);
-            if(type ==1)
+            if(type ==(int)ConstDefine.AttrType.Hp)
             {
                 attrs[0] = num;
-            }else if(type ==2)
+            }else if(type ==(int)ConstDefine.AttrType.Attack)
             {
                 attrs[1] = num;
             }

@@ -306,7 +306,7 @@ public class BattleViewLogic : BCUIPage
         // Award is expected to hold at least two '_'-separated parts, with an integer in the
         // second part; otherwise Split or int.Parse throws.
         int awardCount = int.Parse(dataPower.Award.Split('_')[1]);
-        cacheResource.AddResourceCount(3, awardCount);
+        cacheResource.AddResourceCount((int)RESOURCETYPE.Gold, awardCount);
         Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.CurrencyUpdate, null));
         cacheResource.FastPersist<MResource>();
 
@@ -500,7 +500,7 @@ public class BattleViewLogic : BCUIPage
             }
             else if (i == 5)
             {
-                long self = cacheResource.GetResourceCount(2);
+                long self = cacheResource.GetResourceCount((int)RESOURCETYPE.Gear);
                 point.SelfCount = self;
                 point.Interval = 5;
                 // The player's base adds 1% of the starting troops every 5 seconds, at least 1.

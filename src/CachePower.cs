@@ -127,7 +127,7 @@ public class CachePower : DBCache
     {
         // Sets State to 1. For an id with no record getPowerObj returns null, and this line
         // throws.
-        getPowerObj(id).Data.State = 1;
+        getPowerObj(id).Data.State = (int)POWERSTATE.INUSE;
     }
 
     //设置为解锁状态

@@ -85,9 +85,9 @@ public class CacheResource : DBCache
             return 0;
         }
         // When id 5 has no record, reading id 2 creates id 5 with id 2's current amount.
-        if (id == 2 && getResourceObj(5) == null)
+        if (id == (int)RESOURCETYPE.Gear && getResourceObj((int)RESOURCETYPE.Baoshi) == null)
         {
-            AddResourceCount(5, dBObj.Data.Count);
+            AddResourceCount((int)RESOURCETYPE.Baoshi, dBObj.Data.Count);
         }
         return dBObj.Data.Count;
     }
@@ -112,9 +112,9 @@ public class CacheResource : DBCache
 
         // Gains in id 2 are also added to id 5, but spending is not. With both at 10, adding 5
         // gives 15 and 15, then adding -8 gives 7 and 15.
-        if (id == 2 && count > 0)
+        if (id == (int)RESOURCETYPE.Gear && count > 0)
         {
-            AddResourceCount(5, count);
+            AddResourceCount((int)RESOURCETYPE.Baoshi, count);
         }
     }
 

@@ -503,7 +503,7 @@ public class EndlessManager : Singleton<EndlessManager>
 
         long gearAdd = GetResetAward(curPass, maxPass);
 
-        GameUtil.AddResourceCount(3, gearAdd);
+        GameUtil.AddResourceCount((int)RESOURCETYPE.Gold, gearAdd);
         // Recorded after the award so this pass counts as new for this reward and as repeated on
         // later resets.
         this.cacheEndless.AddResetPass(curPass);

@@ -73,7 +73,7 @@ public class ExploreViewLogic : BCUIPage
             {
                 int unLock = int.Parse(strs[1]);
                 // The level counts as cleared only when GetUnlock returns exactly 1.
-                if (cachePower.GetUnlock(unLock) != 1)
+                if (cachePower.GetUnlock(unLock) != (int)POWERSTATE.INUSE)
                 {
                     GameUtil.ShowMessage("需通过电站第" + unLock + "关",false);
                     return;

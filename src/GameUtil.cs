@@ -303,7 +303,7 @@ public class GameUtil
         var cache = (CachePower)Singleton<CacheManager>.Instance.GetCache(typeof(CachePower).Name);
         var result = cache.GetUnlock(id);
         // Only the value 1 means unlocked.
-        if(result == 1)
+        if(result == (int)POWERSTATE.INUSE)
         {
             return true;
         }

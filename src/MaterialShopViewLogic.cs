@@ -140,7 +140,7 @@ public class MaterialShopViewLogic : BCUIPage
         var mBusiness = mBusinesses[index];
         var businessId = mBusiness.Id;
         var dataBusiness = dalBusiness.GetDataById(businessId);
-        if (!GameUtil.HasEnough(4, dataBusiness.Cost))
+        if (!GameUtil.HasEnough((int)RESOURCETYPE.Diamond, dataBusiness.Cost))
         {
             GameUtil.ShowMessage("钻石数量不够啦，快去收集吧！");
             return;
@@ -148,7 +148,7 @@ public class MaterialShopViewLogic : BCUIPage
         // Nothing is charged or granted until the player confirms in the tip dialog.
         System.Action OkAction = () =>
         {
-            GameUtil.AddResourceCount(4, -dataBusiness.Cost);
+            GameUtil.AddResourceCount((int)RESOURCETYPE.Diamond, -dataBusiness.Cost);
             GameUtil.AddMaterial(dataBusiness.MaterialId, dataBusiness.Count);
             //改变数据库状态
             cacheMaterialShop.SetStateById(mBusiness.Guid, 1);
@@ -171,12 +171,12 @@ public class MaterialShopViewLogic : BCUIPage
     private void onRefreshClick()
     {
         Singleton<AudioManager>.Instance.PlayClickEffect();
-        if(!GameUtil.HasEnough(4, 20L))
+        if(!GameUtil.HasEnough((int)RESOURCETYPE.Diamond, 20L))
         {
             GameUtil.ShowMessage("钻石数量不够啦，快去收集吧！");
             return;
         }
-        GameUtil.AddResourceCount(4, -20L);
+        GameUtil.AddResourceCount((int)RESOURCETYPE.Diamond, -20L);
         cacheMaterialShop.UpdateSixBusinesses();
         cacheMaterialShop.FastPersist<MMaterialShop>();
         GameUtil.ShowMessage("刷新成功！");

@@ -110,7 +110,7 @@ public class PowerViewLogic : BCUIPage
         int outputGoldCount = 0;
         for (int i = 0; i < mPowers.Count; i++)
         {
-            if (mPowers[i].State == 1)
+            if (mPowers[i].State == (int)POWERSTATE.INUSE)
             {
                 // Occupy is read as "a_b" with b the gold per second; a missing underscore or
                 // non-integer b throws here.
@@ -120,7 +120,7 @@ public class PowerViewLogic : BCUIPage
         }
         // Shop entry 2 with time left doubles the total and shows the double marker; the marker is
         // hidden again only by onShopBuffOver.
-        if (cacheShop.GetShopData(2).Time > 0)
+        if (cacheShop.GetShopData((int)ShopType.FirepowerDaily).Time > 0)
         {
             outputGoldCount *= 2;
             txt_Double.gameObject.SetActive(true);
@@ -153,7 +153,7 @@ public class PowerViewLogic : BCUIPage
 
         if (mPower.State == 0)
         {
-            long ownNum = cacheResource.GetResourceCount(2);
+            long ownNum = cacheResource.GetResourceCount((int)RESOURCETYPE.Gear);
             // Shows owned gears (resource 2) vs the station's Count, red when short and green when
             // enough; Count must parse as long.
             string str = GameUtil.NumToString(ownNum) + "vs" + GameUtil.NumToString(long.Parse(data.Count));
@@ -183,12 +183,12 @@ public class PowerViewLogic : BCUIPage
             GameUtil.ShowMessage("当前电机尚未解锁");
             return;
         }
-        if (mPower.State == 1)
+        if (mPower.State == (int)POWERSTATE.INUSE)
         {
             GameUtil.ShowMessage("当前电机已通关");
             return;
         }
-        long ownNum = cacheResource.GetResourceCount(2);
+        long ownNum = cacheResource.GetResourceCount((int)RESOURCETYPE.Gear);
         DataPower data = powers[index];
         // Short on gears still lets the player in, after a confirm dialog whose callback starts
         // the battle.

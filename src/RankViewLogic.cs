@@ -70,7 +70,7 @@ public class RankViewLogic : BCUIPage
             temp.Username = cachePlayer.GetUsername();
             temp.Role_Name = cachePlayer.GetRoleName();
             temp.Ranking = "200+";
-            temp.Data1 = cacheResource.GetResourceCount(5).ToString();
+            temp.Data1 = cacheResource.GetResourceCount((int)RESOURCETYPE.Baoshi).ToString();
             // Appended to mRanks because updateComp reads entries only by index.
             mRanks.Add(temp);
             updateComp(comp_Self, mRanks.Count - 1, true);

@@ -88,15 +88,15 @@ public class SelectCountViewLogic : BCUIPage
             return;
         }
         // The balance is checked first, so gears are only removed when the full amount is held.
-        if (!GameUtil.HasEnough(2, (long)count))
+        if (!GameUtil.HasEnough((int)RESOURCETYPE.Gear, (long)count))
         {
             GameUtil.ShowMessage("齿轮数量不够啦，快去收集吧！");
             return;
         }
-        GameUtil.AddResourceCount(2, -(long)count);
+        GameUtil.AddResourceCount((int)RESOURCETYPE.Gear, -(long)count);
         var b = cacheBusiness.GetIndex();
         var d = (long)count / 100000 * b;
-        GameUtil.AddResourceCount(4, d);
+        GameUtil.AddResourceCount((int)RESOURCETYPE.Diamond, d);
         GameUtil.ShowMessage("出售成功！获得钻石x" + d);
         Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.CurrencyUpdate, null));
     }
@@ -105,7 +105,7 @@ public class SelectCountViewLogic : BCUIPage
     {
         // Owned gears are rounded down to whole steps. For example, 345000 gives 3 steps, a count
         // of 300000 and the text 30万.
-        var hasCount = GameUtil.GetResourceCount(2) / 100000;
+        var hasCount = GameUtil.GetResourceCount((int)RESOURCETYPE.Gear) / 100000;
         txt_Count.text = (hasCount * 10) + "万";
         count = hasCount * 100000;
         onLoadPage();

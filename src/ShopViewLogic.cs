@@ -218,7 +218,7 @@ public class ShopViewLogic : BCUIPage
                 updateNode(node_Get, 3);
                 // Resource 4 is the diamond counter shown by TopViewLogic. The CurrencyUpdate
                 // notification makes the top bar redraw it.
-                GameUtil.AddResourceCount(4, 500L);
+                GameUtil.AddResourceCount((int)RESOURCETYPE.Diamond, 500L);
                 Singleton<NotifacitionCenter>.Instance.PushNotification(new NotifyEvent(EventDefine.CurrencyUpdate, null));
                 GameUtil.ShowMessage("获得钻石x500", false);
                 totalTimer = 0;

@@ -46,13 +46,13 @@ public class TopViewLogic : BCUIPage
     private void onLoadPage()
     {
         // Resource ids 1 to 4 map in this order to person, gear, gold and diamond.
-        long person = cacheResource.GetResourceCount(1);
+        long person = cacheResource.GetResourceCount((int)RESOURCETYPE.Person);
         txt_Person.text = GameUtil.NumToString(person);
-        long gear = cacheResource.GetResourceCount(2);
+        long gear = cacheResource.GetResourceCount((int)RESOURCETYPE.Gear);
         txt_Gear.text = GameUtil.NumToString(gear);
-        long gold = cacheResource.GetResourceCount(3);
+        long gold = cacheResource.GetResourceCount((int)RESOURCETYPE.Gold);
         txt_Gold.text = GameUtil.NumToString(gold);
-        long diamond = cacheResource.GetResourceCount(4);
+        long diamond = cacheResource.GetResourceCount((int)RESOURCETYPE.Diamond);
         txt_Diamond.text = GameUtil.NumToString(diamond);
     }
     public void ShowMsg(string msg,bool isWarning=false)
