@@ -295,11 +295,11 @@ public class BattleViewLogic : BCUIPage
     {
         timer.Cancel();
 
-        float tick = 0f;
+        float delaySeconds = 0f;
         CommonTipViewLogic tipView = (CommonTipViewLogic)FindPage("CommonTipViewLogic");
         if (tipView != null)
         {
-            tick = 0.5f;
+            delaySeconds = 0.5f;
             tipView.Close();
         }
 
@@ -329,7 +329,7 @@ public class BattleViewLogic : BCUIPage
         content += "|false|false";
 
         // When a confirm dialog was open, wait 0.5s after closing it before showing the result.
-        Timer.Register(tick, () => {
+        Timer.Register(delaySeconds, () => {
             ShowPage<CommonTipViewLogic>(new Message(act,  content));
         });
 
@@ -340,11 +340,11 @@ public class BattleViewLogic : BCUIPage
     {
         timer.Cancel();
 
-        float tick = 0f;
+        float delaySeconds = 0f;
         CommonTipViewLogic tipView = (CommonTipViewLogic)FindPage("CommonTipViewLogic");
         if (tipView != null)
         {
-            tick = 0.5f;
+            delaySeconds = 0.5f;
             tipView.Close();
         }
 
@@ -356,7 +356,7 @@ public class BattleViewLogic : BCUIPage
 
         content += "|false|false";
 
-        Timer.Register(tick, () => {
+        Timer.Register(delaySeconds, () => {
             ShowPage<CommonTipViewLogic>(new Message(act, content));
         });
     }

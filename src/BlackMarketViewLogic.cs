@@ -179,9 +179,9 @@ public class BlackMarketViewLogic : BCUIPage
             // and by then the diamonds have already been deducted.
             string[] param = list[i].Reward.Split('_');
             int itemID = int.Parse(param[0]);
-            int count2 = int.Parse(param[1]);
+            int amount = int.Parse(param[1]);
 
-            GameUtil.AddMaterial(itemID, count2);
+            GameUtil.AddMaterial(itemID, amount);
         }
 
         // Sent after both the deduction and the grants, so listeners refresh the balance once.

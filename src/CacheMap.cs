@@ -52,7 +52,7 @@ public class CacheMap : DBCache
     }
 
     //添加地图数据缓存
-    private void addMaterialObj(int id)
+    private void addMapObj(int id)
     {
         MMap mMap = new MMap();
         mMap.Id = id;
@@ -63,7 +63,7 @@ public class CacheMap : DBCache
     }
 
     //通过ID获取地图数据缓存
-    private DBObj<MMap> getMaterialObj(int id)
+    private DBObj<MMap> getMapObj(int id)
     {
         object resultObj = null;
         dbObjs.TryGetValue(id.ToString(), out resultObj);
@@ -74,17 +74,17 @@ public class CacheMap : DBCache
     //添加地图对象
     public void AddMap(int id)
     {
-        addMaterialObj(id);
+        addMapObj(id);
     }
 
     //获取地图对象数据
     public MMap GetMap(int id)
     {
         // Returns null for an id never added, so callers must check before reading State.
-        if (getMaterialObj(id) == null)
+        if (getMapObj(id) == null)
         {
             return null;
         }
-        return getMaterialObj(id).Data;
+        return getMapObj(id).Data;
     }
 }

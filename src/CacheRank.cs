@@ -124,9 +124,9 @@ public class CacheRank : DBCache
         List<MRank> mRanks = new List<MRank> { };
         foreach (var item in dbObjs)
         {
-            MRank point = new MRank();
-            point = ((DBObj<MRank>)item.Value).Data;
-            mRanks.Add(point);
+            MRank mRank = new MRank();
+            mRank = ((DBObj<MRank>)item.Value).Data;
+            mRanks.Add(mRank);
         }
         return mRanks;
     }

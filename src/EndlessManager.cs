@@ -376,11 +376,11 @@ public class EndlessManager : Singleton<EndlessManager>
         //判断关卡
         MEndless mEndless = this.GetEndlessData();
 
-        long critfixGear = 30000;
+        long baseGear = 30000;
         long gearPow = 2;
         float initNumber = 2.2f;
         int curPass = mEndless.CurPass;
-        double enemyGear = critfixGear;
+        double enemyGear = baseGear;
 
         // Target compounds per pass: 2.2x below 10, 2.6x for 10 to 25, 3.2x for 26 to 39, 3.8x to
         // 59, then 5x, 7x and 10x; pass 1 needs 66000 gears.
@@ -501,9 +501,9 @@ public class EndlessManager : Singleton<EndlessManager>
         this.cacheEndless.ResetEndless();
         this.cacheSkill.ResetSkill();
 
-        long gearAdd = GetResetAward(curPass, maxPass);
+        long goldAward = GetResetAward(curPass, maxPass);
 
-        GameUtil.AddResourceCount((int)RESOURCETYPE.Gold, gearAdd);
+        GameUtil.AddResourceCount((int)RESOURCETYPE.Gold, goldAward);
         // Recorded after the award so this pass counts as new for this reward and as repeated on
         // later resets.
         this.cacheEndless.AddResetPass(curPass);

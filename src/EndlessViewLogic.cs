@@ -244,8 +244,8 @@ public class EndlessViewLogic : BCUIPage
 
     public void PlaySolictAction(double count)
     {
-        Transform nodeTouch = transform.Find("node_Add");
-        playAddAction("+"+count, nodeTouch);
+        Transform nodeAdd = transform.Find("node_Add");
+        playAddAction("+"+count, nodeAdd);
     }
 
     public void PlayAutoAction(double count)

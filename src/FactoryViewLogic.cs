@@ -190,14 +190,14 @@ public class FactoryViewLogic : BCUIPage
 
         // The gear daily purchase doubles the rate while its time is above zero, so one worker
         // shows 0.2 a minute instead of 0.1.
-        int dayInterval = 1;
+        int timeRate = 1;
         if (cacheShop.GetShopData((int)ShopType.CogDaily).Time > 0) {
-            dayInterval = 2;
+            timeRate = 2;
         }
 
-        txt_CurLevel.text = "单个工人产出:"+ (0.1* dayInterval) + "个/分钟";
+        txt_CurLevel.text = "单个工人产出:"+ (0.1* timeRate) + "个/分钟";
         // Level times the multiplier; level 5 under the buff shows 10 a minute.
-        txt_NextLevel.text = "当前产出:" + (mFactory.Level * dayInterval) + "个/分钟";
+        txt_NextLevel.text = "当前产出:" + (mFactory.Level * timeRate) + "个/分钟";
         txt_Cost.text = "分配10工人";
         txt_Output.text = "已产出:" + mFactory.Output;
     }

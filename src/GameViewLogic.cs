@@ -600,9 +600,9 @@ public class GameViewLogic : BCUIPage
     private void checkOfflineGear(long offlineTime)
     {
         // Whole minutes offline; under a minute gives no gears. 150 s → 2 minutes.
-        int minView = (int)offlineTime / 60;
+        int offlineMinutes = (int)offlineTime / 60;
 
-        if (minView <= 0)
+        if (offlineMinutes <= 0)
         {
             return;
         }
@@ -615,12 +615,12 @@ public class GameViewLogic : BCUIPage
             int factoryLevelCount = cacheFactory.GetLevelById(i);
 
             // Level times minutes. Level 3 over 10 minutes adds 30 gears, or 60 under the buff.
-            int get = outCount + factoryLevelCount * gearOneLevel * minView;
+            int get = outCount + factoryLevelCount * gearOneLevel * offlineMinutes;
 
             if (cacheShop.GetShopData((int)ShopType.CogDaily).Time > 0)
             {
                 GameUtil.ShowMessage("双倍齿轮");
-                get = outCount + factoryLevelCount * gearOneLevel * 2 * minView;
+                get = outCount + factoryLevelCount * gearOneLevel * 2 * offlineMinutes;
             }
 
             cacheFactory.SetOutputById(i, get);

@@ -153,10 +153,10 @@ public class MapViewLogic : BCUIPage
     /// </summary>
     private void onAddPoint()
     {
-        long lastTime = GameUtil.NowTick();
+        long nowTick = GameUtil.NowTick();
         long pointTick = cachePoint.GetPointTick();
 
-        int interval = (int)(pointTick - lastTime);
+        int interval = (int)(pointTick - nowTick);
         txt_Time.text = GameUtil.SecToHourStr(interval, true) + "后恢复1点";
 
         if (interval <= 0)

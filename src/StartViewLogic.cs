@@ -100,11 +100,11 @@ public class StartViewLogic : BCUIPage
             // Reads 13 digits starting 5 chars after the match, which is the length of "t":". A
             // millisecond value such as 1700000000000 fits exactly. A non-numeric value throws
             // from long.Parse.
-            long localTime =long.Parse(ret.Substring(ret.IndexOf(key) + 5, 13));
+            long serverTime =long.Parse(ret.Substring(ret.IndexOf(key) + 5, 13));
             long nowTime = GameUtil.GetTick();
             // 300000 ms is a 5-minute tolerance. A response without the key leaves the state at
             // -1.
-            if(Mathf.Abs(localTime - nowTime) >= 300000)
+            if(Mathf.Abs(serverTime - nowTime) >= 300000)
             {
                 loginState = 2;
                 return;
@@ -145,8 +145,8 @@ public class StartViewLogic : BCUIPage
             cacheShop.FastPersist<MShop>();
 
             //reset cacheBusiness
-            int nextSwitchTime = GameUtil.RandomNumber(8, 21);
-            cacheBusiness.SetIndex(nextSwitchTime);
+            int index = GameUtil.RandomNumber(8, 21);
+            cacheBusiness.SetIndex(index);
             cacheBusiness.FastPersist<MBusiness>();
 
             //reset cachepoint

@@ -243,10 +243,10 @@ public class UpgradeViewLogic : BCUIPage
         MRole mRole = cacheRole.GetBodyData(bodyId);
         int initExp = dataUpgrade.InitExp;
         int level = mRole.Level;
-        int addExp1 = dataUpgrade.AddExp;
+        int expPerLevel = dataUpgrade.AddExp;
         int exp = mRole.Exp;
 
-        int need = initExp + level * addExp1;
+        int need = initExp + level * expPerLevel;
         // The upper bound comes from the current level's threshold; thresholds rise with level, so
         // the loop below may stop early.
         int count = (addExp + exp) / need;
@@ -267,9 +267,9 @@ public class UpgradeViewLogic : BCUIPage
                 mRole = cacheRole.GetBodyData(bodyId);
                 initExp = dataUpgrade.InitExp;
                 level = mRole.Level;
-                addExp1 = dataUpgrade.AddExp;
+                expPerLevel = dataUpgrade.AddExp;
                 exp = mRole.Exp;
-                need = initExp + level * addExp1;
+                need = initExp + level * expPerLevel;
 
                 if (addExp + exp < need) break;
                 total += 1;
@@ -333,10 +333,10 @@ public class UpgradeViewLogic : BCUIPage
         MRole mRole = cacheRole.GetBodyData(bodyId);
         int initExp = dataUpgrade.InitExp;
         int level = mRole.Level;
-        int addExp1 = dataUpgrade.AddExp;
+        int expPerLevel = dataUpgrade.AddExp;
         int exp = mRole.Exp;
         // Experience still missing for the next level, using the same formula as onLoadPage.
-        int lvExp = initExp + level * addExp1 - exp;
+        int lvExp = initExp + level * expPerLevel - exp;
         for (int i = 0; i < list.Count; i++)
         {
             MMaterial mMaterial = list[i];
