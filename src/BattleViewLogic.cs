@@ -145,7 +145,7 @@ public class BattleViewLogic : BCUIPage
     float getAddInterval()
     {
         int speed = dataPower.Speed;
-        return (float)60f / speed;
+        return 60f / speed;
     }
 
     /// <summary>

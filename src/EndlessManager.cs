@@ -145,7 +145,7 @@ public class EndlessManager : Singleton<EndlessManager>
         }
 
        // Cost grows as Cost * 10^level for ids below 4 and Cost * 1.1^level from 4 on, e.g. Cost
-       // 50 at level 2 gives 5000 or 61; the level read on line 507 is unused.
+       // 50 at level 2 gives 5000 or 61; the level read into skillLevel is unused.
        return Math.Round(dSkill.Cost * Mathf.Pow(constValue, mSkill.Level), 0); ;
     }
 

@@ -250,8 +250,7 @@ public class EndlessViewLogic : BCUIPage
 
     public void PlayAutoAction(double count)
     {
-        Transform compGear = comp_Gear.transform;
-        playAddAction("+" + count, compGear);
+        playAddAction("+" + count, comp_Gear);
     }
 
     public Transform CreateCompStar()
@@ -463,7 +462,7 @@ public class EndlessViewLogic : BCUIPage
 
         playAddAction(GameUtil.TextToRichText("能量+" + energy, ConstDefine.QualityColors[4]), go);
 
-        ((Button)go.GetComponentInChildren<Button>()).gameObject.SetActive(false);
+        go.GetComponentInChildren<Button>().gameObject.SetActive(false);
 
         GameObject.Destroy(go.gameObject, 1.5f);
     }
@@ -476,7 +475,7 @@ public class EndlessViewLogic : BCUIPage
         int diamond = GameUtil.RandomNumber(20, 50);
         playAddAction(GameUtil.TextToRichText("钻石+" + diamond, ConstDefine.QualityColors[5]), go);
 
-        ((Button)go.GetComponentInChildren<Button>()).gameObject.SetActive(false);
+        go.GetComponentInChildren<Button>().gameObject.SetActive(false);
 
         GameUtil.ShowMessage("获得钻石x" + diamond, false);
         GameUtil.AddResourceCount((int)RESOURCETYPE.Diamond, diamond);

@@ -352,10 +352,9 @@ public class GameViewLogic : BCUIPage
         else
         {
             //去掉前后的双引号
-            string name = result;
             // The reply is a JSON string literal; deserializing strips its quotes to give the
             // username.
-            name = JsonConvert.DeserializeObject(name).ToString();
+            string name = JsonConvert.DeserializeObject(result).ToString();
 
             cachePlayer.SetUsername(name);
             cachePlayer.FastPersist<MPlayer>();

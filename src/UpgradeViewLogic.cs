@@ -273,9 +273,7 @@ public class UpgradeViewLogic : BCUIPage
 
                 if (addExp + exp < need) break;
                 total += 1;
-                int _level = level + 1;
-
-                cacheRole.SetLevel(bodyId, _level);
+                cacheRole.SetLevel(bodyId, level + 1);
                 // Leftover carries forward, e.g. 70 added to 25 stored with need 80 leaves 15 for
                 // the next check.
                 addExp = addExp + exp - need;
