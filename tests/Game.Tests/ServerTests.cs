@@ -72,20 +72,23 @@ public class ServerDownTests
     {
         Server.Stop();
         World.Start();
-        Player.Wait(1);
-        World.Run("click Normal/StartView/node_Start");
-        Assert.Contains("txt_Msg 获取数据失败，请联网重试！", World.Show());
+        Assert.True(TapStartUntil("txt_Msg 获取数据失败，请联网重试！"));
 
         TcpListener listener = Server.AnswerClock(-6 * 60 * 1000);
         try
         {
             World.Start();
-            Player.Wait(1);
-            World.Run("click Normal/StartView/node_Start");
-            Assert.Contains("txt_Msg 本地时间异常，请重启游戏！", World.Show());
+            Assert.True(TapStartUntil("txt_Msg 本地时间异常，请重启游戏！"));
         }
         finally { listener.Stop(); }
     }
+
+    /// <summary>A tap before the clock answer arrives is let through to the package check, so tap until the answer shows.</summary>
+    static bool TapStartUntil(string message) => World.Until(() =>
+    {
+        World.Run("click Normal/StartView/node_Start");
+        return World.Show().Contains(message);
+    });
 
     [Fact]
     public void J36_AFailedCallReachesItsCallbackAsAnError()
